@@ -24,6 +24,8 @@ public class Globals : MonoBehaviour
 
     static public bool sound = true;
 
+    public enum SelectLanguage { Greek = 1, English, France, German }
+
     static public void SetSelectedPlayer(int numP) {
         if (Players.Count == 0)
             return;

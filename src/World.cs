@@ -41,7 +41,30 @@ public class World : System.Object
 	}
 		
 	
+	// The single-player form of LoadToNetwork: Globals.localPlayer alone, made here at once.
+	public virtual void Load(object xmlFilename)
+	{
+		Globals.Players.Clear();
+		Globals.Players.Add(Globals.localPlayer);
+		LoadWorld(xmlFilename, false);
+	}
+	
 	public virtual void LoadToNetwork(object xmlFilename)
+	{
+		LoadWorld(xmlFilename, true);
+	}
+	
+	// Makes the object that an ObjectData describes.
+	public virtual GameObject CreateObject(ObjectData obj)
+	{
+		GameObject go = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/" + obj.strPrefab), obj.pos.GetVector3(), obj.rot.GetQuaternion());
+		go.transform.name = obj.strName;
+		go.transform.parent = GameObject.Find(obj.strParent).transform;
+		((Actions)go.AddComponent(typeof(Actions))).connectedWith = obj.strConnectedWith;
+		return go;
+	}
+	
+	private void LoadWorld(object xmlFilename, bool network)
 	{
 		int i;
 		
@@ -75,7 +98,10 @@ public class World : System.Object
 				offSet = roomOffset * i;
 				
 				// Controller
-				go = (GameObject)Network.Instantiate(controller, offSet, Quaternion.identity ,0);
+				if(network)
+					go = (GameObject)Network.Instantiate(controller, offSet, Quaternion.identity ,0);
+				else
+					go = (GameObject)UnityEngine.Object.Instantiate(controller, offSet, Quaternion.identity);
 				go.transform.tag = "Dynamic";
 				go.transform.name = "Controller,"+Globals.Players[i]._name;
 				
@@ -145,7 +171,10 @@ public class World : System.Object
 							dObj.rot = new SQuaternion(Quaternion.identity);
 							
 							// Ok, we sent the message...
-							gameGO.SendMessage("CreateNetworkObject", dObj);
+							if(network)
+								gameGO.SendMessage("CreateNetworkObject", dObj);
+							else
+								CreateObject(dObj);
 						}
 					}
 				}
