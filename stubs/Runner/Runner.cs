@@ -14,6 +14,8 @@ namespace Runner
 	{
 		static readonly Stopwatch clock = Stopwatch.StartNew();
 		static double next;
+		// Frames at 50 a second; the tests run them as fast as they go.
+		public static bool Paced = true;
 
 		public static void Main(string[] args)
 		{
@@ -44,7 +46,7 @@ namespace Runner
 		static void Frame()
 		{
 			double now = clock.Elapsed.TotalMilliseconds;
-			if (next > now)
+			if (Paced && next > now)
 				Thread.Sleep((int)Math.Ceiling(next - now));
 			next = Math.Max(next, now) + 20;
 			EngineHost.Frame();
