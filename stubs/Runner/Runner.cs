@@ -117,7 +117,7 @@ namespace Runner
 			string s = c.GetType().Name;
 			if (lr != null) return s + " points=" + lr.positions.Length;
 			if (r != null) return s + " color=" + r.sharedMaterial.color + (r.sharedMaterial.mainTexture != null ? " texture=" + r.sharedMaterial.mainTexture.name : "");
-			if (gt != null) return s + (gt.texture != null ? " texture=" + gt.texture.name : "");
+			if (gt != null) return s + (gt.shown != null ? " texture=" + gt.shown.name : "");
 			if (c is GUIText) return s + " text=" + ((GUIText)c).text;
 			if (c is Animation) return s + " playing=" + ((Animation)c).playing;
 			if (c is TileActions) return s + " connectedWith=" + ((TileActions)c).connectedWith;

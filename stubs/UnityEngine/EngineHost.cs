@@ -89,6 +89,9 @@ namespace UnityEngine
 					if (!Step(mb, co))
 						mb.coroutines.Remove(co);
 			Call("LateUpdate");
+			// The scene is drawn here, before OnGUI, as in Unity.
+			foreach (GUITexture gt in Objects.SelectMany(g => g.components.OfType<GUITexture>()))
+				gt.shown = gt.texture;
 			if (NetworkPoll != null)
 				NetworkPoll();
 			events.Add(new Event(EventType.Repaint, 0));

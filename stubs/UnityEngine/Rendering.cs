@@ -46,6 +46,8 @@ namespace UnityEngine
 	{
 		public Texture texture;
 		public Rect pixelInset;
+		// The texture as last drawn.
+		internal Texture shown;
 	}
 
 	public class GUIText : Behaviour
