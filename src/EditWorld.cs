@@ -348,6 +348,7 @@ public class EditWorld : MonoBehaviour {
 		GUI.Label(new Rect(20, 250, 200, 30), errorMessage);
 		//Save button
 		if(GUI.Button(new Rect(210, 280, 170, 30), Globals.Message["Save"].ToString())) {
+			errorMessage = string.Empty;
 			if(filename == string.Empty) errorMessage += " Παρακαλώ δώστε όνομα αρχείου";
 			if(creatorName == string.Empty) errorMessage += " Παρακαλώ δώστε όνομα δημιουργού";
 			if(worldDesc == string.Empty) errorMessage += " Παρακαλώ συμπληρώστε την περιγραφή του κόσμου";
@@ -402,7 +403,6 @@ public class EditWorld : MonoBehaviour {
 		//Show Save Panel
 		switch(openWindow){
 		case 1: {
-			errorMessage = string.Empty;
 			saveRect = GUI.Window(2, saveRect, SaveWindow, "");
 			break;
 		}
