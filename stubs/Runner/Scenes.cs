@@ -70,6 +70,9 @@ namespace Runner
 			EngineHost.RegisterPrefab("Prefabs/GridElement", slot);
 		}
 
+		// The LAN broadcast address is a setting; the runner keeps it on this machine.
+		static void Lan(GameObject go) { Add<LANBroadcastService>(go).broadcastAddress = "127.255.255.255"; }
+
 		static GUISkin Skin() { return new GUISkin { name = "uLogoSkin" }; }
 
 		static void MainMenuScene()
@@ -77,7 +80,7 @@ namespace Runner
 			var menu = new GameObject("MainMenu");
 			Add<MainMenu>(menu).uLogoSkin = Skin();
 			Add<SearchGameScript>(menu);
-			Add<LANBroadcastService>(menu);
+			Lan(menu);
 		}
 
 		static void PlayerSetupScene()
@@ -144,7 +147,7 @@ namespace Runner
 			gui.eraseSound = new AudioClip { name = "erase" };
 			gui.uLogoSkin = Skin();
 			gui.inGameHelp = Blank("inGameHelp", 64);
-			Add<LANBroadcastService>(game);
+			Lan(game);
 			Add<NetworkView>(game);
 			Add<AudioSource>(game);
 
