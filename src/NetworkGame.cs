@@ -636,6 +636,24 @@ public class NetworkGame : MonoBehaviour
         }             
     }
 
+    [RPC]
+    public void CreateObject(byte[] objData, int bytesSent)
+    {
+        if (objData.Length == bytesSent)
+        {
+            try
+            {
+                Globals.GameWorld.CreateObject(Serializer.DeserializeObject(objData));
+            }
+            catch (Exception e)
+            {
+                SendMessage("AppendMessage", "CreateObject() -> " + e.Message);
+            }
+        }
+        else
+            SendMessage("AppendMessage", "CreateObject() -> " + bytesSent + " bytes");
+    }
+
     public void Main()
     {
     }
