@@ -63,6 +63,7 @@ namespace UnityEngine
 			building = true;
 			try { scenes[name](); }
 			finally { building = false; }
+			Network.SceneLoaded();
 			foreach (GameObject go in scene.ToList())
 				foreach (Component c in go.components.ToList())
 					Awake(c);

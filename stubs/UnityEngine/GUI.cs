@@ -163,8 +163,9 @@ namespace UnityEngine
 
 		// A click inside takes the keyboard focus; the focused field then gets the typed text.
 		public static string TextField(Rect position, string text) { return TextField(position, text, int.MaxValue); }
-		public static string TextArea(Rect position, string text) { return TextField(position, text, int.MaxValue); }
-		public static string TextField(Rect position, string text, int maxLength)
+		public static string TextArea(Rect position, string text) { return Field("TextArea", position, text, int.MaxValue); }
+		public static string TextField(Rect position, string text, int maxLength) { return Field("TextField", position, text, maxLength); }
+		static string Field(string kind, Rect position, string text, int maxLength)
 		{
 			Rect s = ToScreen(position);
 			string key = s.ToString();
@@ -181,7 +182,7 @@ namespace UnityEngine
 				text = EngineHost.typed.Length > maxLength ? EngineHost.typed.Substring(0, maxLength) : EngineHost.typed;
 				EngineHost.typed = null;
 			}
-			Draw(focused == key ? "TextField*" : "TextField", s, new GUIContent(text));
+			Draw(focused == key ? kind + "*" : kind, s, new GUIContent(text));
 			return text;
 		}
 
