@@ -41,22 +41,27 @@ namespace Tests
 			}
 		}
 
-		[Fact]
-		public void AfterTheTeachersBackNothingIsFoundAndJoinIsRefused()
+		[Theory]
+		[InlineData(false)]
+		[InlineData(true)]
+		public void AfterTheTeachersBackNothingIsFoundAndJoinIsRefused(bool master)
 		{
 			using (var teacher = new Peer())
 			using (var student = new Peer())
 			{
-				teacher.Host();
+				teacher.Host(2, master);
+				if (master) student.Send("click 510 365");
 				student.Send("click 510 455");
 				student.Expect("127.0.0.1");
 				teacher.Send("click 60 738");
-				teacher.Expect("Τέλος αυτόματης ανίχνευσης");
+				teacher.Expect("GameStopped");
 				student.Send("click 510 495");
 				student.Expect("ConnectionRefused");
 				Assert.True(student.Shows("Could not connect to the server"));
-				student.Send("click 520 290", "click 510 455");
-				student.Expect("δεν βρέθηκε");
+				student.Send("click 520 290");
+				if (master) student.Send("click 510 365");
+				student.Send("click 510 455");
+				student.Expect("δεν βρέθηκε", 30);
 			}
 		}
 	}
