@@ -35,7 +35,6 @@ namespace UnityEngine
 		public string text = "";
 		public Texture image;
 		public string tooltip = "";
-		public GUIContent() { }
 		public GUIContent(string text) { this.text = text; }
 		public GUIContent(Texture image) { this.image = image; }
 		public GUIContent(Texture image, string tooltip) { this.image = image; this.tooltip = tooltip; }

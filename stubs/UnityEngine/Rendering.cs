@@ -62,7 +62,6 @@ namespace UnityEngine
 	{
 		public string name;
 		public int layer;
-		public WrapMode wrapMode;
 	}
 
 	public class Animation : Behaviour
@@ -77,7 +76,7 @@ namespace UnityEngine
 			{
 				AnimationState s;
 				if (!states.TryGetValue(name, out s))
-					states[name] = s = new AnimationState { name = name, wrapMode = wrapMode };
+					states[name] = s = new AnimationState { name = name };
 				return s;
 			}
 		}
