@@ -196,7 +196,7 @@ namespace UnityEngine
 
 		public static Object Instantiate(Object prefab, Vector3 position, Quaternion rotation, int group)
 		{
-			GameObject src = prefab as GameObject ?? ((Component)prefab).gameObject;
+			GameObject src = (GameObject)prefab;
 			string path = EngineHost.prefabs.Where(kv => ReferenceEquals(kv.Value, src)).Select(kv => kv.Key).FirstOrDefault();
 			if (path == null)
 			{

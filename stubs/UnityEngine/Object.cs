@@ -33,7 +33,7 @@ namespace UnityEngine
 		// copy's own parts point at their copies.
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
 		{
-			GameObject src = original as GameObject ?? ((Component)original).gameObject;
+			GameObject src = (GameObject)original;
 			var map = new Dictionary<Object, Object>();
 			GameObject copy = CopyTree(src, map);
 			copy.transform.parentT = null;
@@ -55,7 +55,7 @@ namespace UnityEngine
 					comp.OnCopied();
 			}
 			EngineHost.Awaken(copy);
-			return original is GameObject ? (Object)copy : map[original];
+			return copy;
 		}
 
 		static GameObject CopyTree(GameObject src, Dictionary<Object, Object> map)
