@@ -14,5 +14,5 @@ public class NetworkDataClass
 	public string serverIP = "127.0.0.1";
 	public int serverPort = 25000;
 	public int numPlayers = 2;
-	public string gameName = "uLogoGame";
+	public string gameName = "ProgrammingGame";
 }
