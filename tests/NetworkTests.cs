@@ -66,6 +66,8 @@ namespace Tests
 			bob.Expect("Νίκησες!!!");
 			carol.Expect("Έχασες!!!");
 			Assert.True(bob.Shows("You won!") && carol.Shows("You lost!"));
+			carol.Send("dump Player");
+			carol.Expect("Player tag=Untagged layer=0 pos=(3.0, 0.5, 4.0)");
 		}
 
 		[Fact]

@@ -57,6 +57,7 @@ namespace Runner
 			Add<NetworkView>(controller).observed = controller.GetComponent(typeof(ControllerObjectScript));
 			GameObject pawn = Child(controller, "Player", new Vector3(0, 0.5f, 0));
 			Add<PlayerScript>(pawn);
+			Add<NetworkView>(pawn).observed = pawn.transform;
 			Add<Animation>(pawn);
 			Add<BoxCollider>(pawn).size = new Vector3(0.9f, 1, 0.9f);
 			Add<Renderer>(Child(pawn, "Lerpz", Vector3.zero));

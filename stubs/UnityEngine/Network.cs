@@ -61,7 +61,7 @@ namespace UnityEngine
 		public Component observed;
 		internal int id;
 		internal NetworkPlayer owner;
-		internal byte[] state; // the observed script's state last sent (owner) or received
+		internal byte[] state; // the observed component's state last sent (owner) or received
 		internal override void OnCopied() { id = 0; state = null; }
 		public void RPC(string name, RPCMode mode, params object[] args) { Network.SendRPC(this, name, (byte)mode, -1, args); }
 		public void RPC(string name, NetworkPlayer target, params object[] args) { Network.SendRPC(this, name, ToPlayer, target.id, args); }
@@ -336,14 +336,36 @@ namespace UnityEngine
 				Debug.LogError("RPC call failed because the function '" + name + "' does not exist in any script attached to'" + view.gameObject.name + "'");
 		}
 
-		// The owner's observed script writes its state; the others' read it.
+		// The owner's observed script or transform writes its state; the others' read it.
 		static byte[] Write(NetworkView v) { return Serialize(v, new BitStream { isWriting = true }, me); }
 		static void Read(NetworkView v, byte[] state, NetworkPlayer sender) { v.state = state; Serialize(v, new BitStream { data = new MemoryStream(state) }, sender); }
 		static byte[] Serialize(NetworkView v, BitStream s, NetworkPlayer sender)
 		{
+			var t = v.observed as Transform;
+			if (t != null)
+				return Serialize(t, s);
 			MethodInfo m = EngineHost.Method(v.observed.GetType(), "OnSerializeNetworkView", 2);
 			try { if (m != null) m.Invoke(v.observed, new object[] { s, new NetworkMessageInfo { sender = sender } }); }
 			catch (TargetInvocationException e) { EngineHost.LogException(e.InnerException); }
+			return s.data.ToArray();
+		}
+
+		// An observed Transform sends its position and rotation, as Unity's NetworkView does.
+		static byte[] Serialize(Transform t, BitStream s)
+		{
+			if (s.isWriting)
+			{
+				var w = new BinaryWriter(s.data);
+				Write(w, t.position);
+				Write(w, t.rotation);
+				w.Flush();
+			}
+			else
+			{
+				var r = new BinaryReader(s.data);
+				t.position = (Vector3)ReadValue(r);
+				t.rotation = (Quaternion)ReadValue(r);
+			}
 			return s.data.ToArray();
 		}
 
