@@ -162,7 +162,7 @@ public class EditWorld : MonoBehaviour {
 				actionTile.transform.position = new Vector3(currentTile.transform.position.x, 0.5f, currentTile.transform.position.z); 
 				break;
 			default: 
-				if(currentPrefab < 6)
+				if(int.Parse(actionTile.transform.name.Split(","[0])[0]) < 7)
 					actionTile.transform.position = new Vector3(currentTile.transform.position.x, 1, currentTile.transform.position.z);
 				else
 					actionTile.transform.position = new Vector3(currentTile.transform.position.x, 0.5f, currentTile.transform.position.z);
@@ -179,6 +179,7 @@ public class EditWorld : MonoBehaviour {
 				((TileActions)actionTile.GetComponent(typeof(TileActions))).connectedWith = "Controller";
 				
 			}
+			if(action != 3) actionTile = null;
 			action = 0;
 		}
 		
@@ -192,7 +193,7 @@ public class EditWorld : MonoBehaviour {
 			action = 3;
 			actionTile = currentTile;
 		}
-		if(currentTile && currentTile.tag == "Dynamic" && Input.GetKeyUp(KeyCode.LeftAlt) && actionTile != currentTile && currentTile.transform.name != "Target" && currentTile.transform.name != "Player"){
+		if(currentTile && currentTile.tag == "Dynamic" && Input.GetKeyUp(KeyCode.LeftAlt) && actionTile && actionTile != currentTile && currentTile.transform.name != "Target" && currentTile.transform.name != "Player"){
 			((TileActions)actionTile.GetComponent(typeof(TileActions))).connectedWith = currentTile.transform.name;
 		}
 		
@@ -309,6 +310,7 @@ public class EditWorld : MonoBehaviour {
 			DirectoryInfo fileInfo = new DirectoryInfo(Application.dataPath + "/Resources/Worlds/");
 			FileInfo[] info = fileInfo.GetFiles("*.xml");
 			int n = 0;
+			fileList.Clear();
 			foreach (FileInfo file in info){
 				fileList[n] = file.Name;
 				n++;
@@ -372,7 +374,7 @@ public class EditWorld : MonoBehaviour {
 		GUI.EndScrollView();
 		//Load button
 		if(GUI.Button(new Rect(210, 250, 170, 30), Globals.Message["Load"].ToString())) {
-			Load(worldList[worldSelection]);
+			if(worldSelection < worldList.Length) Load(worldList[worldSelection]);
 			openWindow = 0;
 		}
 		//Cancel button
@@ -511,6 +513,8 @@ public class EditWorld : MonoBehaviour {
 			xmlReader.XmlResolver = null;
 			while (xmlReader.Read()) {
 				if(xmlReader.IsStartElement("World")) {
+					creatorName = xmlReader.GetAttribute("Creator");
+					worldDesc = xmlReader.GetAttribute("Info");
 					tempWord = xmlReader.GetAttribute("BackgroundImage");
 					for(matNo=0;matNo<backgroundList.Length;matNo++){
 						tempTexture = backgroundList[matNo] as Texture2D ;

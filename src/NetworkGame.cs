@@ -467,6 +467,8 @@ public class NetworkGame : MonoBehaviour
                     SendMessage("Shutdown");
                 else if (Globals.GetSelectedPlayer() == i)
                     Globals.SetSelectedPlayer(0);
+                else if (Globals.GetSelectedPlayer() > i)
+                    Globals.SetSelectedPlayer(Globals.GetSelectedPlayer() - 1);
                 break;
             }
     }

@@ -168,7 +168,7 @@ public class NetworkGameManager : MonoBehaviour
 		{
 			SendMessage("AppendMessage", Globals.Message["ServerTerminated"].ToString());
 		}
-		else if(Network.isClient)
+		else
 		{
 			// An unexpected drop shows ConnectionLost; an orderly disconnect, such as a late
 			// joiner closed by the server, shows ConnectionRefused.

@@ -62,10 +62,11 @@ public class Player
 		{
 			_avatar = value;
 			
-			// If loading throws, the avatar falls back to "alien".
+			// If loading throws or finds no texture, the avatar falls back to "alien".
 			try
 			{
 				_avatarTexture = Resources.Load("Textures/Avatars/" + _avatar) as Texture;
+				if(_avatarTexture == null) throw new Exception("No avatar texture " + _avatar);
 			}
 			catch(Exception)
 			{

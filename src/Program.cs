@@ -137,7 +137,7 @@ public class Program
 				
 			Physics.Raycast(currentPlayer.GetPlayerObject().transform.position, forward, out hit, 1, layerObstacles);
 			
-			if(hit.collider != null)
+			if(hit.collider != null && hit.transform.GetComponent(typeof(Actions)) != null)
 			{
 				string strConnectedTo = ((Actions)hit.transform.GetComponent(typeof(Actions))).connectedWith;
 				string strSource = ((Actions)hit.transform.GetComponent(typeof(Actions))).source;

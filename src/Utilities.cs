@@ -41,7 +41,7 @@ public class Utilities : MonoBehaviour
 		}
 		finally
 		{
-			xml.Close();
+			if(xml != null) xml.Close();
 		}
 	}
 	

@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using System.Xml;
 using System.Xml.Serialization;
+using System.Globalization;
 using System.Collections.Generic;
 
 [System.Serializable]
@@ -149,7 +150,7 @@ public class World : System.Object
 	
 						values = xml.GetAttribute("Position").Split(',');
 						
-						position = new Vector3(float.Parse(values[0]), float.Parse(values[1]), float.Parse(values[2]));
+						position = new Vector3(float.Parse(values[0], CultureInfo.InvariantCulture), float.Parse(values[1], CultureInfo.InvariantCulture), float.Parse(values[2], CultureInfo.InvariantCulture));
 						
 						if(_type ==0)
 						{
@@ -186,7 +187,7 @@ public class World : System.Object
 		}
 		finally
 		{
-			xml.Close();
+			if(xml != null) xml.Close();
 		}
 	}
 }

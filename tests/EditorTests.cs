@@ -38,12 +38,16 @@ namespace Tests
 		}
 
 		[Fact]
-		public void TargetAndPlayerMoveByDragging()
+		public void TargetPlayerAndObjectsMoveByDragging()
 		{
 			Run("mouse " + Tile(0, 0), "press", "mouse " + Tile(5, 5), "release");
 			Run("mouse " + Tile(0, 0), "press", "mouse " + Tile(1, 2), "release", "frames 1");
 			Assert.Equal(new Vector3(5, 1, 5), Find("Target").transform.position);
 			Assert.Equal(new Vector3(1, 0.5f, 2), Find("Player").transform.position);
+			// An obstacle keeps its own height while a tree is chosen in the panel.
+			Place("175 40", 2, 2);
+			Run("click 255 40", "mouse " + Tile(2, 2), "press", "mouse " + Tile(6, 6), "release", "frames 1");
+			Assert.Equal(new Vector3(6, 1, 6), Find("2,Row2Tile2").transform.position);
 		}
 
 		[Fact]
@@ -105,6 +109,25 @@ namespace Tests
 			Run("click " + (float.Parse(r[1]) + 5) + " " + (float.Parse(r[2]) + 5), "click 600 365", "frames 2");
 			Assert.Equal(new Vector3(3, 0.5f, 3), Find("8,Row3Tile3").transform.position);
 			Assert.Equal("sand", Find("Tile3").renderer.material.mainTexture.name);
+		}
+
+		[Fact]
+		public void LoadWithNoSavedWorldClosesTheWindow()
+		{
+			string folder = Path.Combine(Application.dataPath, "Resources", "Worlds"), aside = folder + "Aside";
+			Directory.Move(folder, aside);
+			Directory.CreateDirectory(folder);
+			try
+			{
+				Run("click 900 25", "frames 1", "click 600 365", "frames 1");
+				Assert.False(Logged("error:"));
+				Assert.False(Shows("Choose a world"));
+			}
+			finally
+			{
+				Directory.Delete(folder, true);
+				Directory.Move(aside, folder);
+			}
 		}
 
 		[Fact]

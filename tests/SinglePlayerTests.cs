@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using Xunit;
 
@@ -7,7 +8,7 @@ namespace Tests
 	// crate to its left connected to a tree.
 	public class SinglePlayerTests : Harness
 	{
-		const string Forward = "40 40", Left = "40 112", Right = "110 112", Action = "180 40";
+		const string Forward = "40 40", Back = "110 40", Left = "40 112", Right = "110 112", Action = "180 40";
 
 		public SinglePlayerTests() { Run("click 510 275", "frames 2"); }
 
@@ -107,6 +108,31 @@ namespace Tests
 			Run("frames 100");
 			Assert.True(Logged("Not connected to anything."));
 			Assert.NotNull(Find("8,Row6Tile6,Player 1"));
+		}
+
+		[Fact]
+		public void ActionFacingAWallDoesNothingAndTheRunGoesOn()
+		{
+			Program(Right, Right, Forward, Action, Back);
+			Run("frames 400");
+			Assert.False(Logged("error:"));
+			Assert.Equal(new Vector3(3, 0.5f, 1), Pawn);
+		}
+
+		[Fact]
+		public void WorldLoadsTheSameUnderACommaDecimalCulture()
+		{
+			CultureInfo culture = CultureInfo.CurrentCulture;
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+			try
+			{
+				Run("click 388 112", "click 510 275", "frames 2");
+				Assert.Equal(new Vector3(3, 0.5f, 1), Pawn);
+			}
+			finally
+			{
+				CultureInfo.CurrentCulture = culture;
+			}
 		}
 
 		[Fact]

@@ -1,4 +1,4 @@
-// Stand-in for UnityScript's Array: a list whose indexer grows, and ToBuiltin.
+// Stand-in for UnityScript's Array: a list whose indexer grows, Clear, and ToBuiltin.
 using System.Collections.Generic;
 
 namespace UnityScript.Lang
@@ -17,6 +17,8 @@ namespace UnityScript.Lang
 				items[index] = value;
 			}
 		}
+
+		public void Clear() { items.Clear(); }
 
 		public System.Array ToBuiltin(System.Type type)
 		{
