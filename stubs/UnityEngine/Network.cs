@@ -571,9 +571,10 @@ namespace UnityEngine
 				Failed(NetworkConnectionError.ConnectionFailed);
 			else
 			{
+				// As in Unity, the client is no longer connected when it hears of it.
 				Close(p, false, 0);
-				EngineHost.Broadcast("OnDisconnectedFromServer", how);
 				Reset();
+				EngineHost.Broadcast("OnDisconnectedFromServer", how);
 			}
 		}
 
