@@ -29,11 +29,11 @@ public class MainGameGUI : UnityEngine.MonoBehaviour
     int dragState;
     int guiState;
     bool shadow;
-    UnityEngine.GameObject sPlayer;
+    UnityEngine.GameObject shadowPlayer;
     
     MainGame mainGame;
     UnityEngine.Rect endGameRect;
-    int gameState;
+    int helpState;
     
     public virtual void Start()
     {
@@ -102,10 +102,10 @@ public class MainGameGUI : UnityEngine.MonoBehaviour
             }
         }
         
-        sPlayer = UnityEngine.GameObject.Find("ShadowPlayer");
-        sPlayer.SetActive(false);
+        shadowPlayer = UnityEngine.GameObject.Find("ShadowPlayer");
+        shadowPlayer.SetActive(false);
         mainGame = ((MainGame)GetComponent(typeof(MainGame)));
-        gameState = 0;
+        helpState = 0;
     }
     
     public virtual void CreateDraggable( int com )
@@ -369,7 +369,7 @@ public class MainGameGUI : UnityEngine.MonoBehaviour
                     {
                         if( !( UnityEngine.Input.mousePosition.y >= 686 ) )
                         {
-                            gameState = 1;
+                            helpState = 1;
                         }
                     }
                 }
@@ -600,7 +600,7 @@ public class MainGameGUI : UnityEngine.MonoBehaviour
             }
         }
         
-        sPlayer.SetActive(false);
+        shadowPlayer.SetActive(false);
     }
     
     public virtual void ShowShadow( int command )
@@ -608,50 +608,50 @@ public class MainGameGUI : UnityEngine.MonoBehaviour
         UnityEngine.Vector3 moveval = new UnityEngine.Vector3();
         int layerMask = 1024;
         UnityEngine.RaycastHit hit = new UnityEngine.RaycastHit();
-        sPlayer.transform.position = UnityEngine.GameObject.Find("Player").transform.position;
-        sPlayer.transform.rotation = UnityEngine.GameObject.Find("Player").transform.rotation;
+        shadowPlayer.transform.position = UnityEngine.GameObject.Find("Player").transform.position;
+        shadowPlayer.transform.rotation = UnityEngine.GameObject.Find("Player").transform.rotation;
         localProgram.Add(command);
         for( i = 0; i < localProgram.Count; i++ )
         {
             int step = localProgram[i];
             if( step == 1 )
             {
-                moveval = sPlayer.transform.TransformDirection(UnityEngine.Vector3.forward);
-                UnityEngine.Physics.Raycast(sPlayer.transform.localPosition, moveval, out hit, 1f, layerMask);
+                moveval = shadowPlayer.transform.TransformDirection(UnityEngine.Vector3.forward);
+                UnityEngine.Physics.Raycast(shadowPlayer.transform.localPosition, moveval, out hit, 1f, layerMask);
                 if( hit.collider == null )
                 {
-                    sPlayer.transform.position = (sPlayer.transform.position + (moveval * 1));
+                    shadowPlayer.transform.position = (shadowPlayer.transform.position + (moveval * 1));
                 }
             }
             else
             {
                 if( step == 2 )
                 {
-                    moveval = sPlayer.transform.TransformDirection(UnityEngine.Vector3.back);
-                    UnityEngine.Physics.Raycast(sPlayer.transform.localPosition, moveval, out hit, 1f, layerMask);
+                    moveval = shadowPlayer.transform.TransformDirection(UnityEngine.Vector3.back);
+                    UnityEngine.Physics.Raycast(shadowPlayer.transform.localPosition, moveval, out hit, 1f, layerMask);
                     if( hit.collider == null )
                     {
-                        sPlayer.transform.position = (sPlayer.transform.position + (moveval * 1));
+                        shadowPlayer.transform.position = (shadowPlayer.transform.position + (moveval * 1));
                     }
                 }
                 else
                 {
                     if( step == 4 )
                     {
-                        sPlayer.transform.Rotate(UnityEngine.Vector3.up * -90);
+                        shadowPlayer.transform.Rotate(UnityEngine.Vector3.up * -90);
                     }
                     else
                     {
                         if( step == 5 )
                         {
-                            sPlayer.transform.Rotate(UnityEngine.Vector3.up * 90);
+                            shadowPlayer.transform.Rotate(UnityEngine.Vector3.up * 90);
                         }
                     }
                 }
             }
         }
         
-        sPlayer.SetActive(true);
+        shadowPlayer.SetActive(true);
         localProgram.RemoveAt(localProgram.Count - 1);
     }
     
@@ -702,7 +702,7 @@ public class MainGameGUI : UnityEngine.MonoBehaviour
     
     public virtual void OnGUI()
     {
-        if( gameState == 0 )
+        if( helpState == 0 )
         {
             UnityEngine.GUI.skin = uLogoSkin;
             if( dragState == 0 )
@@ -798,7 +798,7 @@ public class MainGameGUI : UnityEngine.MonoBehaviour
             UnityEngine.GUI.DrawTexture(new UnityEngine.Rect(0, 0, 1024, 768), inGameHelp);
             if( UnityEngine.GUI.Button(new UnityEngine.Rect(917, 710, 100, 40), Globals.Message["Back"].ToString()) )
             {
-                gameState = 0;
+                helpState = 0;
             }
         }
     }

@@ -64,7 +64,7 @@ public class PlayerSetup : MonoBehaviour
 	{
 	}
 	
-	public virtual void MainMenu(int windowID)
+	public virtual void PlayerSetupWindow(int windowID)
 	{
 		// Ρύθμιση ονόματος
 		GUI.Label(new Rect(30, 20, 100, 40), Globals.Message["Name"].ToString());
@@ -135,7 +135,7 @@ public class PlayerSetup : MonoBehaviour
     {
       	GUI.skin = uLogoSkin;
 		// Window id 0 is used, and the returned rect is stored back in menuRect.
-		menuRect = GUI.Window(0, menuRect, MainMenu, "");	
+		menuRect = GUI.Window(0, menuRect, PlayerSetupWindow, "");	
     }
 	
 	public virtual void Main(){}
