@@ -13,9 +13,6 @@ public class ControllerObjectScript : MonoBehaviour
 	public void OnSerializeNetworkView(BitStream stream, NetworkMessageInfo info)
 	{
 		var syncedIndex = -1;
-		var commandPosition = Vector3.zero;
-		var weaponRotation = Quaternion.identity;
-		var player = GameObject.Find("Player");
 		var previousIndex = indexPlayer;
 		if (stream.isWriting)
 		{

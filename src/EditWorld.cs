@@ -65,11 +65,9 @@ public class EditWorld : MonoBehaviour {
 	//=========================================================
 	public virtual void DestroyObject(){
 		GameObject[] tempTileList;
-		GameObject tileObj;
 		
 		tempTileList = GameObject.FindGameObjectsWithTag("Dynamic");
-		foreach(GameObject tile in tempTileList){
-			tileObj = tile;
+		foreach(GameObject tileObj in tempTileList){
 			if(((TileActions)tileObj.GetComponent(typeof(TileActions))).connectedWith == currentTile.name) {
 				((TileActions)tileObj.GetComponent(typeof(TileActions))).connectedWith = "Controller";
 				((LineRenderer)tileObj.GetComponent(typeof(LineRenderer))).SetVertexCount(0);
@@ -162,7 +160,7 @@ public class EditWorld : MonoBehaviour {
 				actionTile.transform.position = new Vector3(currentTile.transform.position.x, 0.5f, currentTile.transform.position.z); 
 				break;
 			default: 
-				if(int.Parse(actionTile.transform.name.Split(","[0])[0]) < 7)
+				if(int.Parse(actionTile.transform.name.Split(',')[0]) < 7)
 					actionTile.transform.position = new Vector3(currentTile.transform.position.x, 1, currentTile.transform.position.z);
 				else
 					actionTile.transform.position = new Vector3(currentTile.transform.position.x, 0.5f, currentTile.transform.position.z);
@@ -175,7 +173,7 @@ public class EditWorld : MonoBehaviour {
 			//If end connect
 			if(actionTile && action == 3){
 				LineRenderer linesTemp = (LineRenderer)actionTile.GetComponent(typeof(LineRenderer));
-				if(linesTemp != null) ((LineRenderer)actionTile.GetComponent(typeof(LineRenderer))).SetVertexCount(0);
+				if(linesTemp != null) linesTemp.SetVertexCount(0);
 				((TileActions)actionTile.GetComponent(typeof(TileActions))).connectedWith = "Controller";
 				
 			}
@@ -212,19 +210,17 @@ public class EditWorld : MonoBehaviour {
 	//=========================================================
 	public virtual void DrawConnectedLines(){
 		GameObject[] tempTileList;
-		GameObject tileRay;
 		GameObject otherTileObj;
 	
 		tempTileList = GameObject.FindGameObjectsWithTag("Dynamic");
 		foreach(GameObject tile in tempTileList){
-			tileRay = tile;
-			otherTileObj = GameObject.Find(((TileActions)tileRay.GetComponent(typeof(TileActions))).connectedWith);
+			otherTileObj = GameObject.Find(((TileActions)tile.GetComponent(typeof(TileActions))).connectedWith);
 			if(otherTileObj.transform.name != "Controller") {
-				((LineRenderer)tileRay.GetComponent(typeof(LineRenderer))).SetVertexCount(4);
-				((LineRenderer)tileRay.GetComponent(typeof(LineRenderer))).SetPosition(0, tileRay.transform.position);
-				((LineRenderer)tileRay.GetComponent(typeof(LineRenderer))).SetPosition(1, tileRay.transform.position + new Vector3(0,1,0));
-				((LineRenderer)tileRay.GetComponent(typeof(LineRenderer))).SetPosition(2, otherTileObj.transform.position + new Vector3(0,1,0));
-				((LineRenderer)tileRay.GetComponent(typeof(LineRenderer))).SetPosition(3, otherTileObj.transform.position);
+				((LineRenderer)tile.GetComponent(typeof(LineRenderer))).SetVertexCount(4);
+				((LineRenderer)tile.GetComponent(typeof(LineRenderer))).SetPosition(0, tile.transform.position);
+				((LineRenderer)tile.GetComponent(typeof(LineRenderer))).SetPosition(1, tile.transform.position + new Vector3(0,1,0));
+				((LineRenderer)tile.GetComponent(typeof(LineRenderer))).SetPosition(2, otherTileObj.transform.position + new Vector3(0,1,0));
+				((LineRenderer)tile.GetComponent(typeof(LineRenderer))).SetPosition(3, otherTileObj.transform.position);
 			}
 		}
 	}
@@ -469,7 +465,7 @@ public class EditWorld : MonoBehaviour {
 			if(tile.transform.name == "Player") xmlAttribute.Value = "0";
 			if(tile.transform.name == "Target") xmlAttribute.Value = "1";
 			if(tile.transform.name != "Target" && tile.transform.name != "Player"){
-				tempStr = tile.transform.name.Split(","[0]);
+				tempStr = tile.transform.name.Split(',');
 				xmlAttribute.Value = tempStr[0];
 			}
 			saveNode.Attributes.Append(xmlAttribute);
@@ -498,7 +494,7 @@ public class EditWorld : MonoBehaviour {
 		Vector3 tempVec = new Vector3();
 		string tempWord;
 		string tempGround;
-		int matNo = new int();
+		int matNo;
 		XmlTextReader xmlReader = null;
 		Texture2D tempTexture;
 		GameObject[] tempTileList;
@@ -536,7 +532,7 @@ public class EditWorld : MonoBehaviour {
 					ChangeRoomTileMaterial();
 				}
 				if(xmlReader.IsStartElement("Object")) {
-					tempStr = xmlReader.GetAttribute("Position").Split(","[0]);
+					tempStr = xmlReader.GetAttribute("Position").Split(',');
 					tempVec = new Vector3(float.Parse(tempStr[0], CultureInfo.InvariantCulture),float.Parse(tempStr[1], CultureInfo.InvariantCulture),float.Parse(tempStr[2], CultureInfo.InvariantCulture));
 					
 					switch (int.Parse(xmlReader.GetAttribute("Type"))){

@@ -61,7 +61,7 @@ public class MainGame : MonoBehaviour
             }
             else if (Network.isServer) {
                 tick += Time.deltaTime;
-                if (tick > (1)) {
+                if (tick > 1) {
                     tick = 0;
                     SendMessage("RequestCommands");
                 }

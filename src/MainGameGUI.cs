@@ -37,7 +37,7 @@ public class MainGameGUI : UnityEngine.MonoBehaviour
     
     public virtual void Start()
     {
-        if( (Globals.NetworkData!=null ? Globals.NetworkData.isServer : false) )
+        if( Globals.NetworkData != null && Globals.NetworkData.isServer )
         {
             enabled = false;
         }
@@ -46,10 +46,8 @@ public class MainGameGUI : UnityEngine.MonoBehaviour
         arrowDown = (UnityEngine.Resources.Load("Textures/Commands/ArrowDown") as UnityEngine.Texture);
         blankCommand = (UnityEngine.Resources.Load("Textures/Commands/Blank") as UnityEngine.Texture);
         UnityEngine.GameObject result = null;
-        float xpos = 0f;
-        float ypos = 0f;
-        xpos = 0.422f;
-        ypos = 0.905f;
+        float xpos = 0.422f;
+        float ypos = 0.905f;
         for( i = 0; i < 16; i++ )
         {
             result = (UnityEngine.GameObject)UnityEngine.Object.Instantiate( commandGridElementPrefab, new UnityEngine.Vector3( 0, 0, 0 ), UnityEngine.Quaternion.identity );
@@ -111,38 +109,37 @@ public class MainGameGUI : UnityEngine.MonoBehaviour
     public virtual void CreateDraggable( int com )
     {
         dragObj = (UnityEngine.GameObject)UnityEngine.Object.Instantiate( commandGridElementPrefab, new UnityEngine.Vector3( (UnityEngine.Input.mousePosition.x / 1024), (UnityEngine.Input.mousePosition.y / 768), 0.1f ), UnityEngine.Quaternion.identity );
-        int commandType = com;
-        if( commandType == 1 )
+        if( com == 1 )
         {
             (dragObj.GetComponent(typeof(UnityEngine.GUITexture)) as UnityEngine.GUITexture).texture = (UnityEngine.Resources.Load("Textures/Commands/programMoveFront") as UnityEngine.Texture);
         }
         else
         {
-            if( commandType == 2 )
+            if( com == 2 )
             {
                 (dragObj.GetComponent(typeof(UnityEngine.GUITexture)) as UnityEngine.GUITexture).texture = (UnityEngine.Resources.Load("Textures/Commands/programMoveBack") as UnityEngine.Texture);
             }
             else
             {
-                if( commandType == 3 )
+                if( com == 3 )
                 {
                     (dragObj.GetComponent(typeof(UnityEngine.GUITexture)) as UnityEngine.GUITexture).texture = (UnityEngine.Resources.Load("Textures/Commands/programAction") as UnityEngine.Texture);
                 }
                 else
                 {
-                    if( commandType == 4 )
+                    if( com == 4 )
                     {
                         (dragObj.GetComponent(typeof(UnityEngine.GUITexture)) as UnityEngine.GUITexture).texture = (UnityEngine.Resources.Load("Textures/Commands/programRotateLeft") as UnityEngine.Texture);
                     }
                     else
                     {
-                        if( commandType == 5 )
+                        if( com == 5 )
                         {
                             (dragObj.GetComponent(typeof(UnityEngine.GUITexture)) as UnityEngine.GUITexture).texture = (UnityEngine.Resources.Load("Textures/Commands/programRotateRight") as UnityEngine.Texture);
                         }
                         else
                         {
-                            if( commandType == 6 )
+                            if( com == 6 )
                             {
                                 (dragObj.GetComponent(typeof(UnityEngine.GUITexture)) as UnityEngine.GUITexture).texture = (UnityEngine.Resources.Load("Textures/Commands/programMagic") as UnityEngine.Texture);
                             }
@@ -158,8 +155,7 @@ public class MainGameGUI : UnityEngine.MonoBehaviour
     
     public virtual void DropDraggable()
     {
-        int xindex = 0;
-        xindex = UnityEngine.Mathf.FloorToInt((((UnityEngine.Input.mousePosition.x - 412) / 72.625f)));
+        int xindex = UnityEngine.Mathf.FloorToInt((((UnityEngine.Input.mousePosition.x - 412) / 72.625f)));
         if( !( UnityEngine.Input.mousePosition.y <= 614 ) )
         {
             if( !( UnityEngine.Input.mousePosition.y >= 691 ) )

@@ -55,7 +55,7 @@ public class NetworkGame : MonoBehaviour
     {
         GUIStyle s = new GUIStyle(serverSkin.label);
         s.alignment = TextAnchor.MiddleCenter;
-		string label = Globals.Message["KickPlayer"].ToString() +" <b>"+Globals.Players[playerSelection]._name.ToString() +"</b>";
+		string label = Globals.Message["KickPlayer"].ToString() +" <b>"+Globals.Players[playerSelection]._name +"</b>";
 		GUI.Label(new Rect(10, 30, confirmRect.width - 20, confirmRect.height - 80), label, s);
 		if(GUI.Button(new Rect(10, confirmRect.height - 40, 100, 30), Globals.Message["Yes"].ToString()))
         {
@@ -148,7 +148,6 @@ public class NetworkGame : MonoBehaviour
         {
             SendMessage("AppendMessage", "SendChatMessage() -> " + e.Message);
         }
-        return;
     }
 
     [RPC]
@@ -175,7 +174,6 @@ public class NetworkGame : MonoBehaviour
         {
             SendMessage("AppendMessage", "GetChatMessage() -> " + e.Message);
         }
-       return;    
     }
 
     public void ChatWindow(int windowID)
@@ -307,14 +305,12 @@ public class NetworkGame : MonoBehaviour
             ((GUITexture)GameObject.Find("BackgroundImage").GetComponent(typeof(GUITexture))).texture = Resources.Load(Globals.GameWorld._backgroundImage) as Texture;
             
             GameObject[] array;
-			GameObject obj;
             
             Globals.GameWorld._groundTexture = ground;
 
             array = GameObject.FindGameObjectsWithTag("Room");
-            foreach (GameObject o in array)
+            foreach (GameObject obj in array)
             {
-                obj = o;
 				obj.renderer.material.mainTexture = Resources.Load("Textures/GroundTiles/" + Globals.GameWorld._groundTexture) as Texture;
 				obj.renderer.material.color = Color.white;            
             }

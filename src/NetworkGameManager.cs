@@ -79,7 +79,7 @@ public class NetworkGameManager : MonoBehaviour
 	
 	public virtual void CreateServer(string strWorld, bool useMaster)
 	{
-		NetworkConnectionError err = new NetworkConnectionError();
+		NetworkConnectionError err;
 		SendMessage("SetMessage", Globals.Message["CreateServer"].ToString() + ".... " + strWorld);
 
         // The host's local player is always named "teacher".
@@ -153,13 +153,11 @@ public class NetworkGameManager : MonoBehaviour
 	
 	public virtual NetworkConnectionError ConnectToServer()
 	{
-		NetworkConnectionError err = new NetworkConnectionError();
 		SendMessage("SetMessage", Globals.Message["ConnectToServer"].ToString() + " " + Globals.NetworkData.serverIP);
 		SendMessage("SetGameState", GameState.ConnectingToServer);
 		// Only the immediate error is returned; the real outcome arrives later in
 		// OnConnectedToServer or OnFailedToConnect.
-		err = Network.Connect(Globals.NetworkData.serverIP, Globals.NetworkData.serverPort);
-		return err;
+		return Network.Connect(Globals.NetworkData.serverIP, Globals.NetworkData.serverPort);
 	}
 	
 	public virtual void OnDisconnectedFromServer(NetworkDisconnection info)

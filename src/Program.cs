@@ -59,9 +59,7 @@ public class Program
 		Vector3 pos = Vector3.zero;
 		Vector3 forward = Vector3.zero;
 		
-		GameObject go = null;
-
-		go = new GameObject();
+		GameObject go = new GameObject();
 		
 		go.transform.parent = currentPlayer.GetController().transform;
 		go.transform.localPosition = currentPlayer.GetPlayerObject().transform.localPosition;
@@ -114,10 +112,8 @@ public class Program
 
 					if(hit.collider.tag == "Wall")
 					{
-						Rigidbody rb = null;
-						
 						Debug.Log(currentPlayer._name + " -> Adding rigidbody to player");
-						rb = (Rigidbody)currentPlayer.GetPlayerObject().AddComponent("Rigidbody");
+						Rigidbody rb = (Rigidbody)currentPlayer.GetPlayerObject().AddComponent("Rigidbody");
 						rb.AddForce(forward * 10);
 					}
 					

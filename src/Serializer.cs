@@ -32,9 +32,7 @@ public class Serializer
 	
 	public static byte[] SerializePlayerList(List<Player> players)
 	{
-		List<SPlayer> sPlayers = new List<SPlayer>();
-		
-		sPlayers = players.ConvertAll<SPlayer>(new Converter<Player, SPlayer>(SPlayer.PlayerToSPlayer));
+		List<SPlayer> sPlayers = players.ConvertAll<SPlayer>(new Converter<Player, SPlayer>(SPlayer.PlayerToSPlayer));
 
 		MemoryStream memStream = new MemoryStream();
         BinaryWriter binWriter = new BinaryWriter(memStream);
