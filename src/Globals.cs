@@ -15,7 +15,7 @@ public class Globals : MonoBehaviour
     static public List<Player> Players = new List<Player>();
     static public Player localPlayer;
     static public String WorldName = "Level1.xml";
-    static public int Language = 1;
+    static public int Language = (int)SelectLanguage.Greek;
 
     static public bool RunState = false;
     static public bool ShowMessages = false;

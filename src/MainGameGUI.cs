@@ -74,25 +74,25 @@ public class MainGameGUI : UnityEngine.MonoBehaviour
         }
         
         int language = Globals.Language;
-        if( language == 1 )
+        if( language == (int)Globals.SelectLanguage.Greek )
         {
             Utilities.LoadLanguage("Greek.xml");
         }
         else
         {
-            if( language == 2 )
+            if( language == (int)Globals.SelectLanguage.English )
             {
                 Utilities.LoadLanguage("English.xml");
             }
             else
             {
-                if( language == 3 )
+                if( language == (int)Globals.SelectLanguage.France )
                 {
                     Utilities.LoadLanguage("France.xml");
                 }
                 else
                 {
-                    if( language == 4 )
+                    if( language == (int)Globals.SelectLanguage.German )
                     {
                         Utilities.LoadLanguage("German.xml");
                     }

@@ -27,15 +27,15 @@ public class MainMenu : MonoBehaviour
 		searchGame = (SearchGameScript)GetComponent(typeof(SearchGameScript));
 	}
 	
-	// Language values 1–4 pick the XML file; any other value loads none.
+	// Each SelectLanguage value picks its XML file; any other value loads none.
 	private void LoadLanguage()
 	{
 		switch(Globals.Language)
 		{
-			case 1:Utilities.LoadLanguage("Greek.xml");break;
-			case 2:Utilities.LoadLanguage("English.xml");break;
-			case 3:Utilities.LoadLanguage("France.xml");break;
-			case 4:Utilities.LoadLanguage("German.xml");break;
+			case (int)Globals.SelectLanguage.Greek:Utilities.LoadLanguage("Greek.xml");break;
+			case (int)Globals.SelectLanguage.English:Utilities.LoadLanguage("English.xml");break;
+			case (int)Globals.SelectLanguage.France:Utilities.LoadLanguage("France.xml");break;
+			case (int)Globals.SelectLanguage.German:Utilities.LoadLanguage("German.xml");break;
 		}
 	}
 	
@@ -48,10 +48,10 @@ public class MainMenu : MonoBehaviour
 	public virtual void MainMenuWindow(int windowID)
 	{
 		// Language
-		if(GUI.Button(new Rect(20, 20, 85, 30), "Ελληνικά")) SetLanguage(1);
-		if(GUI.Button(new Rect(110, 20, 85, 30), "English")) SetLanguage(2);
-		if(GUI.Button(new Rect(200, 20, 85, 30), "Français")) SetLanguage(3);
-		if(GUI.Button(new Rect(290, 20, 85, 30), "Deutsch")) SetLanguage(4);
+		if(GUI.Button(new Rect(20, 20, 85, 30), "Ελληνικά")) SetLanguage((int)Globals.SelectLanguage.Greek);
+		if(GUI.Button(new Rect(110, 20, 85, 30), "English")) SetLanguage((int)Globals.SelectLanguage.English);
+		if(GUI.Button(new Rect(200, 20, 85, 30), "Français")) SetLanguage((int)Globals.SelectLanguage.France);
+		if(GUI.Button(new Rect(290, 20, 85, 30), "Deutsch")) SetLanguage((int)Globals.SelectLanguage.German);
 		
 		// Player setup and world editor
 		if(GUI.Button(new Rect(20, 70, 360, 30), Globals.Message["PlayerSetup"].ToString()))

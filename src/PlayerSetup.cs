@@ -33,13 +33,13 @@ public class PlayerSetup : MonoBehaviour
 	// Use this for initialization
 	public virtual void Start ()
 	{
-		// Language values 1–4 pick the XML file; any other value loads none.
+		// Each SelectLanguage value picks its XML file; any other value loads none.
 		switch(Globals.Language)
 		{
-			case 1:Utilities.LoadLanguage("Greek.xml");break;
-			case 2:Utilities.LoadLanguage("English.xml");break;
-			case 3:Utilities.LoadLanguage("France.xml");break;
-			case 4:Utilities.LoadLanguage("German.xml");break;
+			case (int)Globals.SelectLanguage.Greek:Utilities.LoadLanguage("Greek.xml");break;
+			case (int)Globals.SelectLanguage.English:Utilities.LoadLanguage("English.xml");break;
+			case (int)Globals.SelectLanguage.France:Utilities.LoadLanguage("France.xml");break;
+			case (int)Globals.SelectLanguage.German:Utilities.LoadLanguage("German.xml");break;
 		}
 		
 		// Load the avatar
