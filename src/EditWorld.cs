@@ -562,6 +562,4 @@ public class EditWorld : MonoBehaviour {
 			if(xmlReader != null) xmlReader.Close();
 		}
 	}
-	
-	public virtual void Main() {}
 }

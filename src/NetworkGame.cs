@@ -652,8 +652,4 @@ public class NetworkGame : MonoBehaviour
             SendMessage("AppendMessage", "CreateObject() -> " + bytesSent + " bytes");
     }
 
-    public void Main()
-    {
-    }
-
 }

@@ -186,8 +186,4 @@ public class NetworkGameManager : MonoBehaviour
 	public virtual void OnDestroy()
 	{
 	}
-	
-	public virtual void Main()
-	{
-	}
 }

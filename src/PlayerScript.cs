@@ -55,9 +55,5 @@ public class PlayerScript : MonoBehaviour
 			curPlayer.ResetPosition();
 		}
 	}
-		
-	public virtual void Main()
-	{
-	}
 
 }

@@ -137,6 +137,4 @@ public class PlayerSetup : MonoBehaviour
 		// Window id 0 is used, and the returned rect is stored back in menuRect.
 		menuRect = GUI.Window(0, menuRect, PlayerSetupWindow, "");	
     }
-	
-	public virtual void Main(){}
 }
