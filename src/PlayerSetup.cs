@@ -21,10 +21,7 @@ public class PlayerSetup : MonoBehaviour
 	private int avatar = 0;
 	private GameObject player;
 	private GameObject lerpz;
-	/// <summary>
-	/// The width works out to 390.
-	/// </summary>
-	private Rect menuRect = new Rect(550, 50, 690 - 300, 680);
+	private Rect menuRect = new Rect(550, 50, 390, 680);
 	private Player tempPlayer;
 	private object[] avatarList;
 	private string team;
@@ -68,7 +65,7 @@ public class PlayerSetup : MonoBehaviour
 	{
 		// Ρύθμιση ονόματος
 		GUI.Label(new Rect(30, 20, 100, 40), Globals.Message["Name"].ToString());
-		tempPlayer._name = GUI.TextField(new Rect(100, 20, 100 + 160, 30), tempPlayer._name, 25);
+		tempPlayer._name = GUI.TextField(new Rect(100, 20, 260, 30), tempPlayer._name, 25);
 		
 		// Ρύθμιση χρώματος
 		GUI.Label(new Rect(25, 80, 100, 40), Globals.Message["Color"].ToString());
@@ -109,7 +106,7 @@ public class PlayerSetup : MonoBehaviour
 
 		// The slider runs 1–12, and the cast truncates. The team text is rewritten from the slider
 		// every frame, so int.Parse on Exit receives digits.
-		teamValue = (int)GUI.HorizontalSlider(new Rect(30, 590, 120 + 210, 30), teamValue, 1, 12);
+		teamValue = (int)GUI.HorizontalSlider(new Rect(30, 590, 330, 30), teamValue, 1, 12);
 		team = teamValue.ToString();
 		
 		// Exit
