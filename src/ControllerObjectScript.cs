@@ -46,7 +46,7 @@ public class ControllerObjectScript : MonoBehaviour
 
 	private static bool IsValidPlayerIndex(int index)
 	{
-		var players = Globals.Players as System.Collections.ICollection;
+		var players = Globals.Players;
 		return players != null && index >= 0 && index < players.Count;
 	}
 }
